@@ -36,6 +36,78 @@ namespace Quavemex.PfbMan32
     }
 
     /// <summary>
+    /// 3 bytes: the card state (CARD_OK, PROC_BUSY or CARD_ERROR), the ERR_FLAG_* bits and the
+    /// module id (ID_5136_PB_MSLV).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_CARD_STS
+    {
+        public byte crdStatus;
+        public byte crdErrFlags;
+        public byte crdId;
+    }
+
+    /// <summary>
+    /// 6 bytes: three ushort frame counters.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_DIAG_CTRS
+    {
+        public ushort ctrTxFrames;
+        public ushort ctrRxFrames;
+        public ushort ctrNoRsp;
+    }
+
+    /// <summary>
+    /// 245 bytes: a length byte and 244 bytes of check-configuration data.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_DP_CHK_CFG
+    {
+        public byte chkLen;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 244)]
+        public byte[] chkData;
+    }
+
+    /// <summary>
+    /// 245 bytes: diagIdent sits at offset 4 and diagExtLen at 6, so the extended diagnosis
+    /// starts at offset 7 and holds MAX_EXT_DIAG_LEN bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_DP_DIAG_INFO
+    {
+        public PfbStatus1 diagSts1;
+        public PfbStatus2 diagSts2;
+        public PfbStatus3 diagSts3;
+        public byte diagMasAddr;
+        public ushort diagIdent;
+        public byte diagExtLen;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = wPfbMan32.MAX_EXT_DIAG_LEN)]
+        public byte[] diagExtData;
+    }
+
+    /// <summary>
+    /// 245 bytes: a length byte and 244 bytes of parameter data.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_DP_PARM_DATA
+    {
+        public byte parmLen;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 244)]
+        public byte[] parmData;
+    }
+
+    /// <summary>
+    /// 4 bytes: two ushorts, at offsets 0 and 2.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_L2MSG_CFG
+    {
+        public ushort lay2mCntCfg;
+        public ushort lay2mTimeOut;
+    }
+
+    /// <summary>
     /// Pack = 1 keeps each field at the byte offset the driver expects, with no padding. Every
     /// struct below depends on this, and removing it would shift the offsets of any later ushort
     /// fields.
@@ -92,6 +164,17 @@ namespace Quavemex.PfbMan32
         public byte lay2sSrcStn;
         public byte lay2sRspStatus;
         public byte lay2sRxLen;
+    }
+
+    /// <summary>
+    /// 3 bytes: the PfbMasCtrl byte, then the input and output lengths.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_MAS_CFG
+    {
+        public PfbMasCtrl masCntCfg;
+        public byte masRxLen;
+        public byte masTxLen;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -221,6 +304,18 @@ namespace Quavemex.PfbMan32
         public byte lay2mRxLen;
     }
 
+    /// <summary>
+    /// 6 bytes: the two byte fields come first, so the two ushort enums sit at offsets 2 and 4.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_NET_CFG
+    {
+        public byte netStnAddr;
+        public PfbBaudRate netBaudRate;
+        public PfbEvtEna netEvtEna;
+        public PfbIntEna netIntEna;
+    }
+
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct PFB_SLV_CFG
     {
@@ -239,6 +334,19 @@ namespace Quavemex.PfbMan32
         public byte slvDiagEvent;
         public byte slvReqRxDataLen;
         public byte slvReqTxDataLen;
+    }
+
+    /// <summary>
+    /// 33 bytes: two 16-byte station bitmaps in the TEST_BITLIST layout, then SET_BIT or CLEAR_BIT.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct PFB_STN_LST
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        public byte[] stnActive;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        public byte[] stnPassive;
+        public byte stnChange;
     }
 
     /// <summary>

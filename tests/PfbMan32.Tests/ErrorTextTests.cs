@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Text;
+using Quavemex.PfbErr32;
+using Xunit;
+
+namespace PfbMan32.Tests
+{
+    public class ErrorTextTests
+    {
+        [Fact]
+        public void GivesTheTextOfTheCodeThatAFailedCallLeaves()
+        {
+            var err = new wPfbErr32();
+            uint handle = Bus.Open("err-a");
+            Assert.True(Bus.Pfb.CloseCard(handle));
+            Assert.False(Bus.Pfb.CloseCard(handle));
+            int code = Bus.Error;
+            Assert.Equal(1, code);
+
+            var text = new StringBuilder(64);
+            var texts = new HashSet<string>();
+            for (int c = 1; c <= 6; c++)
+            {
+                Assert.True(err.CommandError(c, text, 64));
+                Assert.NotEqual("", text.ToString());
+                texts.Add(text.ToString());
+            }
+            Assert.Equal(6, texts.Count);
+            Assert.False(err.CommandError(code, new StringBuilder(2), 2));
+            Assert.False(err.CommandError(99, text, 64));
+
+            ushort revision = 0;
+            Assert.True(err.Version(text, ref revision, 64));
+            Assert.NotEqual("", text.ToString());
+            Assert.NotEqual(0, revision);
+        }
+    }
+}
