@@ -9,19 +9,28 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 
 typedef unsigned char u8;
 typedef unsigned short u16;
 
 #pragma pack(push, 1)
 typedef struct { u8 crdStatus, crdErrFlags, crdId; } PFB_CARD_STS;
+typedef struct { u16 ctrTxFrames, ctrRxFrames, ctrNoRsp; } PFB_DIAG_CTRS;
 typedef struct { u8 netStnAddr, netBaudRate; u16 netEvtEna, netIntEna; } PFB_NET_CFG;
+typedef struct { u16 slvCntCfg; u8 slvRxDataLen, slvTxDataLen; } PFB_SLV_CFG;
+typedef struct { u8 stnActive[16], stnPassive[16], stnChange; } PFB_STN_LST;
 #pragma pack(pop)
 
 #define MAX_CARDS 64
 #define PAGES 256
 #define PAGE_SIZE 16384
 #define MAX_STN 126
+#define MAX_EVENTS 64
+#define DP_LEN 244
+
+/* The PfbIntEna bits; netEvtEna and netIntEna enable them. */
+enum { LAS_CHANGE = 1, BUS_ERROR = 2, DP_MAS_EVENT = 4, DP_SLV_EVENT = 8, LY2M_EVENT = 16, LY2S_EVENT = 32 };
 
 typedef struct {
     unsigned handle;
@@ -31,6 +40,15 @@ typedef struct {
     unsigned timeout;
     int online;
     PFB_NET_CFG net;
+    u8 active[16], passive[16], change;
+    PFB_DIAG_CTRS ctrs;
+    int ctrs_changed;
+    u16 events[MAX_EVENTS];
+    int nevents;
+    unsigned cancels;
+    void *ptr;
+    u16 hc[16];
+    PFB_SLV_CFG slv;
 } CARD;
 
 static const char driver_name[] = "PFBSIM";
@@ -38,19 +56,25 @@ static int driver_loaded;
 static CARD *cards[MAX_CARDS];
 static unsigned next_handle = 1;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t wake = PTHREAD_COND_INITIALIZER;
 
 /* Every entry takes the lock first and leaves through ok() or fail(). */
 static void enter(void) { pthread_mutex_lock(&lock); }
 static int ok(void) { pthread_mutex_unlock(&lock); return 1; }
 static int fail(int code) { pthread_mutex_unlock(&lock); errno = code; return 0; }
 
-static CARD *card(unsigned handle)
+static CARD *find(unsigned handle)
 {
     int i;
-    enter();
     for (i = 0; i < MAX_CARDS; i++)
         if (cards[i] && cards[i]->handle == handle) return cards[i];
     return NULL;
+}
+
+static CARD *card(unsigned handle)
+{
+    enter();
+    return find(handle);
 }
 #define GET(h) CARD *c = card(h); if (!c) return fail(1)
 
@@ -59,6 +83,57 @@ static u8 *at(CARD *c, unsigned page, unsigned ofs, unsigned len)
 {
     if (page >= PAGES || ofs > PAGE_SIZE || len > PAGE_SIZE - ofs) return NULL;
     return c->mem + page * PAGE_SIZE + ofs;
+}
+
+/* ---- the bus ---- */
+
+static int reach(CARD *a, CARD *b)
+{
+    return a->online && b->online && a->net.netBaudRate == b->net.netBaudRate;
+}
+
+/* The card that c reaches at station stn, or NULL. */
+static CARD *station(CARD *c, int stn)
+{
+    int i;
+    for (i = 0; i < MAX_CARDS; i++)
+        if (cards[i] && reach(c, cards[i]) && cards[i]->net.netStnAddr == stn) return cards[i];
+    return NULL;
+}
+
+static void set_bit(u8 *map, int stn) { map[stn >> 3] |= 1 << (stn & 7); }
+
+/* The stations that c reaches, or only its DP slaves, in the TEST_BITLIST layout. */
+static void bitmap(CARD *c, u8 *map, int slaves)
+{
+    int i;
+    memset(map, 0, 16);
+    for (i = 0; i < MAX_CARDS; i++)
+        if (cards[i] && reach(c, cards[i]) && (!slaves || cards[i]->slv.slvCntCfg))
+            set_bit(map, cards[i]->net.netStnAddr);
+}
+
+/* Queues an event on c when its configuration enables it. */
+static void post(CARD *c, u16 event)
+{
+    if (!((c->net.netEvtEna | c->net.netIntEna) & event) || c->nevents == MAX_EVENTS) return;
+    c->events[c->nevents++] = event;
+    pthread_cond_broadcast(&wake);
+}
+
+/* After a card joins, leaves or moves: every live list that changed is marked and announced. */
+static void bus_changed(void)
+{
+    u8 map[16];
+    int i;
+    for (i = 0; i < MAX_CARDS; i++) {
+        if (!cards[i]) continue;
+        bitmap(cards[i], map, 0);
+        if (!memcmp(map, cards[i]->active, 16)) continue;
+        memcpy(cards[i]->active, map, 16);
+        cards[i]->change = 1;
+        post(cards[i], LAS_CHANGE);
+    }
 }
 
 static int text_out(const char *text, char *buffer, unsigned size, u16 *version, u16 revision)
@@ -144,6 +219,8 @@ int PFB_CloseCard(unsigned handle)
     free(c->name);
     free(c->mem);
     free(c);
+    bus_changed();
+    pthread_cond_broadcast(&wake);
     return ok();
 }
 
@@ -175,6 +252,7 @@ int PFB_PutNetCfg(unsigned handle, PFB_NET_CFG *cfg)
     GET(handle);
     if (cfg->netStnAddr > MAX_STN) return fail(2);
     c->net = *cfg;
+    bus_changed();
     return ok();
 }
 
@@ -184,6 +262,7 @@ int PFB_Command(unsigned handle, const char *command)
     if (!strcmp(command, "ONLINE")) c->online = 1;
     else if (!strcmp(command, "OFFLINE")) c->online = 0;
     else return fail(2);
+    bus_changed();
     return ok();
 }
 
@@ -219,20 +298,227 @@ static int load_file(unsigned handle, const char *file, int text)
 int PFB_Config2bf(unsigned handle, const char *file) { return load_file(handle, file, 0); }
 int PFB_ConfigAbf(unsigned handle, const char *file) { return load_file(handle, file, 1); }
 
-int PFB_GetMem(unsigned handle, u8 page, u16 ofs, u16 len, u8 *buf)
+/* ---- card memory ---- */
+
+static int mem_io(unsigned handle, unsigned page, unsigned ofs, void *buf, unsigned len, int write)
 {
     u8 *p;
     GET(handle);
     if (!(p = at(c, page, ofs, len))) return fail(2);
-    memcpy(buf, p, len);
+    if (write) memcpy(p, buf, len);
+    else memcpy(buf, p, len);
     return ok();
 }
 
-int PFB_PutMem(unsigned handle, u8 page, u16 ofs, u16 len, u8 *buf)
+enum { READ, WRITE, TOGGLE };
+
+static int bit_io(unsigned handle, unsigned page, unsigned ofs, unsigned bit, u8 *value, int op)
 {
     u8 *p;
     GET(handle);
-    if (!(p = at(c, page, ofs, len))) return fail(2);
-    memcpy(p, buf, len);
+    if (bit > 7 || !(p = at(c, page, ofs, 1))) return fail(2);
+    if (op == READ) *value = *p >> bit & 1;
+    else if (op == TOGGLE || !*value != !(*p >> bit & 1)) *p ^= 1 << bit;
+    return ok();
+}
+
+/* The home page, for the calls that do not name one; a bad handle fails in the call itself. */
+static unsigned home(unsigned handle)
+{
+    CARD *c = card(handle);
+    unsigned page = c ? c->home : 0;
+    ok();
+    return page;
+}
+
+int PFB_GetMem(unsigned h, u8 page, u16 ofs, u16 len, u8 *buf) { return mem_io(h, page, ofs, buf, len, READ); }
+int PFB_PutMem(unsigned h, u8 page, u16 ofs, u16 len, u8 *buf) { return mem_io(h, page, ofs, buf, len, WRITE); }
+
+int PFB_PageReadbyte(unsigned h, unsigned ofs, u8 *buf, u8 page) { return mem_io(h, page, ofs, buf, 1, READ); }
+int PFB_PageWritebyte(unsigned h, unsigned ofs, u8 data, u8 page) { return mem_io(h, page, ofs, &data, 1, WRITE); }
+int PFB_PageReadBlock(unsigned h, unsigned ofs, u8 *block, unsigned size, u8 page) { return mem_io(h, page, ofs, block, size, READ); }
+int PFB_PageWriteBlock(unsigned h, unsigned ofs, u8 *block, unsigned size, u8 page) { return mem_io(h, page, ofs, block, size, WRITE); }
+int PFB_PageReadBit(unsigned h, unsigned ofs, unsigned bit, u8 *buf, u8 page) { return bit_io(h, page, ofs, bit, buf, READ); }
+int PFB_PageWriteBit(unsigned h, unsigned ofs, unsigned bit, u8 data, u8 page) { return bit_io(h, page, ofs, bit, &data, WRITE); }
+int PFB_PageToggleBit(unsigned h, unsigned ofs, unsigned bit, u8 page) { return bit_io(h, page, ofs, bit, NULL, TOGGLE); }
+
+int PFB_PageReauint(unsigned h, unsigned ofs, u16 *buf, u8 page)
+{
+    u8 b[2];
+    if (!mem_io(h, page, ofs, b, 2, READ)) return 0;
+    *buf = (u16)(b[0] | b[1] << 8);
+    return 1;
+}
+
+int PFB_PageWriteushort(unsigned h, unsigned ofs, u16 data, u8 page)
+{
+    u8 b[2] = { (u8)data, (u8)(data >> 8) };
+    return mem_io(h, page, ofs, b, 2, WRITE);
+}
+
+int PFB_Readbyte(unsigned h, unsigned ofs, u8 *buf) { return PFB_PageReadbyte(h, ofs, buf, home(h)); }
+int PFB_Writebyte(unsigned h, unsigned ofs, u8 data) { return PFB_PageWritebyte(h, ofs, data, home(h)); }
+int PFB_Reauint(unsigned h, unsigned ofs, u16 *buf) { return PFB_PageReauint(h, ofs, buf, home(h)); }
+int PFB_Writeushort(unsigned h, unsigned ofs, u16 data) { return PFB_PageWriteushort(h, ofs, data, home(h)); }
+int PFB_ReadBlock(unsigned h, unsigned ofs, u8 *block, unsigned size) { return PFB_PageReadBlock(h, ofs, block, size, home(h)); }
+int PFB_WriteBlock(unsigned h, unsigned ofs, u8 *block, unsigned size) { return PFB_PageWriteBlock(h, ofs, block, size, home(h)); }
+int PFB_ReadBit(unsigned h, unsigned ofs, unsigned bit, u8 *buf) { return PFB_PageReadBit(h, ofs, bit, buf, home(h)); }
+int PFB_WriteBit(unsigned h, unsigned ofs, unsigned bit, u8 data) { return PFB_PageWriteBit(h, ofs, bit, data, home(h)); }
+int PFB_ToggleBit(unsigned h, unsigned ofs, unsigned bit) { return PFB_PageToggleBit(h, ofs, bit, home(h)); }
+
+int PFB_GetCardPtr(unsigned handle, void **ptr)
+{
+    GET(handle);
+    *ptr = c->ptr = at(c, c->home, 0, 0);
+    return ok();
+}
+
+int PFB_FreeCardPtr(unsigned handle, void *ptr)
+{
+    GET(handle);
+    if (!ptr || ptr != c->ptr) return fail(2);
+    c->ptr = NULL;
+    return ok();
+}
+
+static int hc_io(unsigned handle, u16 signal, u16 *value, int write)
+{
+    GET(handle);
+    if (signal >= 16) return fail(2);
+    if (write) c->hc[signal] = *value;
+    else *value = c->hc[signal];
+    return ok();
+}
+
+int PFB_ReadHC(unsigned h, u16 signal, u16 *buf) { return hc_io(h, signal, buf, 0); }
+int PFB_WriteHC(unsigned h, u16 signal, u16 data) { return hc_io(h, signal, &data, 1); }
+
+/* ---- live list ---- */
+
+int PFB_GetStationList(unsigned handle, PFB_STN_LST *list)
+{
+    GET(handle);
+    memcpy(list->stnActive, c->active, 16);
+    memcpy(list->stnPassive, c->passive, 16);
+    list->stnChange = (u8)c->change;
+    return ok();
+}
+
+int PFB_AckStnChange(unsigned handle)
+{
+    GET(handle);
+    c->change = 0;
+    return ok();
+}
+
+int PFB_UpdatePassiveStn(unsigned handle)
+{
+    GET(handle);
+    bitmap(c, c->passive, 1);
+    return ok();
+}
+
+/* ---- bus counters ---- */
+
+static void count(CARD *c, u16 *counter)
+{
+    ++*counter;
+    c->ctrs_changed = 1;
+}
+
+int PFB_GetDiagCounters(unsigned handle, PFB_DIAG_CTRS *ctrs)
+{
+    GET(handle);
+    *ctrs = c->ctrs;
+    c->ctrs_changed = 0;
+    return ok();
+}
+
+int PFB_InitCounters(unsigned handle)
+{
+    GET(handle);
+    if (c->ctrs.ctrTxFrames || c->ctrs.ctrRxFrames || c->ctrs.ctrNoRsp) c->ctrs_changed = 1;
+    memset(&c->ctrs, 0, sizeof c->ctrs);
+    return ok();
+}
+
+int PFB_GetCountersSts(unsigned handle, u8 *sts)
+{
+    GET(handle);
+    *sts = (u8)c->ctrs_changed;
+    return ok();
+}
+
+/* ---- events and interrupts ---- */
+
+int PFB_GetEvent(unsigned handle, u16 *event, int *more)
+{
+    GET(handle);
+    if (!c->nevents) return fail(4);
+    *event = c->events[0];
+    memmove(c->events, c->events + 1, --c->nevents * sizeof *c->events);
+    *more = c->nevents > 0;
+    return ok();
+}
+
+static int irq_queued(CARD *c)
+{
+    int i;
+    for (i = 0; i < c->nevents; i++)
+        if (c->events[i] & c->net.netIntEna) return 1;
+    return 0;
+}
+
+int PFB_WaitIrq(unsigned handle)
+{
+    struct timespec end;
+    unsigned cancels;
+    GET(handle);
+    cancels = c->cancels;
+    clock_gettime(CLOCK_REALTIME, &end);
+    end.tv_sec += c->timeout / 1000;
+    end.tv_nsec += c->timeout % 1000 * 1000000L;
+    if (end.tv_nsec >= 1000000000L) {
+        end.tv_sec++;
+        end.tv_nsec -= 1000000000L;
+    }
+    while (!irq_queued(c)) {
+        if (c->cancels != cancels) return fail(6);
+        if (!c->timeout) pthread_cond_wait(&wake, &lock);
+        else if (pthread_cond_timedwait(&wake, &lock, &end)) return fail(5);
+        if (!(c = find(handle))) return fail(1);
+    }
+    return ok();
+}
+
+int PFB_CancelWaitIrq(unsigned handle)
+{
+    GET(handle);
+    c->cancels++;
+    pthread_cond_broadcast(&wake);
+    return ok();
+}
+
+/* ---- DP slave ---- */
+
+int PFB_GetSlvCfg(unsigned handle, PFB_SLV_CFG *cfg)
+{
+    GET(handle);
+    *cfg = c->slv;
+    return ok();
+}
+
+int PFB_PutSlvCfg(unsigned handle, PFB_SLV_CFG cfg)
+{
+    GET(handle);
+    if (cfg.slvRxDataLen > DP_LEN || cfg.slvTxDataLen > DP_LEN) return fail(2);
+    c->slv = cfg;
+    return ok();
+}
+
+int PFB_PutSlvCntCfg(unsigned handle, u16 cntcfg)
+{
+    GET(handle);
+    c->slv.slvCntCfg = cntcfg;
     return ok();
 }
