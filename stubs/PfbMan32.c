@@ -17,8 +17,15 @@ typedef unsigned short u16;
 #pragma pack(push, 1)
 typedef struct { u8 crdStatus, crdErrFlags, crdId; } PFB_CARD_STS;
 typedef struct { u16 ctrTxFrames, ctrRxFrames, ctrNoRsp; } PFB_DIAG_CTRS;
+typedef struct { u8 chkLen, chkData[244]; } PFB_DP_CHK_CFG;
+typedef struct { u8 diagSts1, diagSts2, diagSts3, diagMasAddr; u16 diagIdent; u8 diagExtLen, diagExtData[238]; } PFB_DP_DIAG_INFO;
+typedef struct { u8 parmLen, parmData[244]; } PFB_DP_PARM_DATA;
+typedef struct { u8 masCntCfg, masRxLen, masTxLen; } PFB_MAS_CFG;
+typedef struct { u8 pfbMasCntrlCfg, pfbMasCntrlPage, pfbMasRxPage, pfbMasTxPage; u16 pfbMasMaxIoCycTme, pfbMasMinIoCycTme; } PFB_MAS_GLB_CFG;
+typedef struct { u8 masStatus, masError, masEvent, masDiagEvent, masExtErrInfo; } PFB_MAS_STS;
 typedef struct { u8 netStnAddr, netBaudRate; u16 netEvtEna, netIntEna; } PFB_NET_CFG;
 typedef struct { u16 slvCntCfg; u8 slvRxDataLen, slvTxDataLen; } PFB_SLV_CFG;
+typedef struct { u16 slvCntCfg; u8 slvStatus, slvError, slvEvent, slvDiagEvent, slvReqRxDataLen, slvReqTxDataLen; } PFB_SLV_STS;
 typedef struct { u8 stnActive[16], stnPassive[16], stnChange; } PFB_STN_LST;
 #pragma pack(pop)
 
@@ -28,9 +35,22 @@ typedef struct { u8 stnActive[16], stnPassive[16], stnChange; } PFB_STN_LST;
 #define MAX_STN 126
 #define MAX_EVENTS 64
 #define DP_LEN 244
+#define MAX_MAS 126
+#define MAS_ENABLE 0x80
+#define MAS_STS_OK 0x80
+#define EVT_SCAN_DONE 0x40
 
 /* The PfbIntEna bits; netEvtEna and netIntEna enable them. */
 enum { LAS_CHANGE = 1, BUS_ERROR = 2, DP_MAS_EVENT = 4, DP_SLV_EVENT = 8, LY2M_EVENT = 16, LY2S_EVENT = 32 };
+
+/* Master block N: the DP slave at station N, while masCntCfg has MAS_ENABLE. */
+typedef struct {
+    PFB_MAS_CFG cfg;
+    PFB_DP_PARM_DATA parm;
+    PFB_DP_CHK_CFG chk;
+    u8 tx[DP_LEN];
+    u8 failed, event, diag_event;
+} MAS;
 
 typedef struct {
     unsigned handle;
@@ -49,6 +69,12 @@ typedef struct {
     void *ptr;
     u16 hc[16];
     PFB_SLV_CFG slv;
+    u8 slv_rx[DP_LEN], slv_tx[DP_LEN];
+    PFB_DP_DIAG_INFO diag;
+    u8 slv_event, slv_diag_event, slv_error;
+    PFB_MAS_GLB_CFG glb;
+    u8 scan_done;
+    MAS mas[MAX_MAS];
 } CARD;
 
 static const char driver_name[] = "PFBSIM";
@@ -77,6 +103,7 @@ static CARD *card(unsigned handle)
     return find(handle);
 }
 #define GET(h) CARD *c = card(h); if (!c) return fail(1)
+#define GET_MAS(h, n) GET(h); if ((n) >= MAX_MAS) return fail(2); MAS *b = &c->mas[n]
 
 /* Len bytes at page:ofs, or NULL when they run past the page. */
 static u8 *at(CARD *c, unsigned page, unsigned ofs, unsigned len)
@@ -134,6 +161,44 @@ static void bus_changed(void)
         cards[i]->change = 1;
         post(cards[i], LAS_CHANGE);
     }
+}
+
+/* The DP slave that master block n of m addresses; a missing one marks the block failed. */
+static CARD *slave_of(CARD *m, int n)
+{
+    CARD *s;
+    if (!(m->mas[n].cfg.masCntCfg & MAS_ENABLE)) return NULL;
+    if ((s = station(m, n)) && s->slv.slvCntCfg) return s;
+    m->mas[n].failed = 1;
+    return NULL;
+}
+
+/* The master block that addresses DP slave s, and its card in *m; lengths that differ from the
+ * slave's own set its error. */
+static MAS *master_of(CARD *s, CARD **m)
+{
+    int i, n = s->net.netStnAddr;
+    MAS *b;
+    if (!s->slv.slvCntCfg || n >= MAX_MAS) return NULL;
+    for (i = 0; i < MAX_CARDS; i++) {
+        if (!cards[i] || !reach(s, cards[i]) || !(cards[i]->mas[n].cfg.masCntCfg & MAS_ENABLE)) continue;
+        b = &cards[i]->mas[n];
+        if (b->cfg.masTxLen != s->slv.slvRxDataLen || b->cfg.masRxLen != s->slv.slvTxDataLen) s->slv_error = 1;
+        if (m) *m = cards[i];
+        return b;
+    }
+    return NULL;
+}
+
+/* Len bytes at ofs of a data area that holds size. */
+enum { READ, WRITE, TOGGLE };
+
+static int area_io(u8 *area, unsigned size, unsigned ofs, unsigned len, u8 *buf, int write)
+{
+    if (ofs + len > size) return fail(2);
+    if (write) memcpy(area + ofs, buf, len);
+    else memcpy(buf, area + ofs, len);
+    return ok();
 }
 
 static int text_out(const char *text, char *buffer, unsigned size, u16 *version, u16 revision)
@@ -309,8 +374,6 @@ static int mem_io(unsigned handle, unsigned page, unsigned ofs, void *buf, unsig
     else memcpy(buf, p, len);
     return ok();
 }
-
-enum { READ, WRITE, TOGGLE };
 
 static int bit_io(unsigned handle, unsigned page, unsigned ofs, unsigned bit, u8 *value, int op)
 {
@@ -522,3 +585,256 @@ int PFB_PutSlvCntCfg(unsigned handle, u16 cntcfg)
     c->slv.slvCntCfg = cntcfg;
     return ok();
 }
+
+int PFB_GetSlvStatus(unsigned handle, PFB_SLV_STS *sts)
+{
+    MAS *b;
+    GET(handle);
+    b = master_of(c, NULL);
+    sts->slvCntCfg = c->slv.slvCntCfg;
+    sts->slvStatus = b != NULL;
+    sts->slvError = c->slv_error;
+    sts->slvEvent = c->slv_event;
+    sts->slvDiagEvent = c->slv_diag_event;
+    sts->slvReqRxDataLen = b ? b->cfg.masTxLen : 0;
+    sts->slvReqTxDataLen = b ? b->cfg.masRxLen : 0;
+    return ok();
+}
+
+int PFB_GetSlvDiagInfo(unsigned handle, PFB_DP_DIAG_INFO *diag)
+{
+    GET(handle);
+    *diag = c->diag;
+    return ok();
+}
+
+int PFB_PutSlvDiagInfo(unsigned handle, PFB_DP_DIAG_INFO diag)
+{
+    CARD *m;
+    MAS *b;
+    GET(handle);
+    if (diag.diagExtLen > sizeof diag.diagExtData) return fail(2);
+    c->diag = diag;
+    if ((b = master_of(c, &m))) {
+        b->diag_event = 1;
+        post(m, DP_MAS_EVENT);
+    }
+    return ok();
+}
+
+int PFB_GetSlvParmData(unsigned handle, PFB_DP_PARM_DATA *parm)
+{
+    MAS *b;
+    GET(handle);
+    b = master_of(c, NULL);
+    if (b) *parm = b->parm;
+    else memset(parm, 0, sizeof *parm);
+    return ok();
+}
+
+int PFB_GetSlvCfgChk(unsigned handle, PFB_DP_CHK_CFG *chk)
+{
+    MAS *b;
+    GET(handle);
+    b = master_of(c, NULL);
+    if (b) *chk = b->chk;
+    else memset(chk, 0, sizeof *chk);
+    return ok();
+}
+
+int PFB_GetSlvRxData(unsigned handle, u8 ofs, u8 len, u8 *buf)
+{
+    GET(handle);
+    return area_io(c->slv_rx, c->slv.slvRxDataLen, ofs, len, buf, READ);
+}
+
+int PFB_GetSlvTxData(unsigned handle, u8 ofs, u8 len, u8 *buf)
+{
+    GET(handle);
+    return area_io(c->slv_tx, c->slv.slvTxDataLen, ofs, len, buf, READ);
+}
+
+int PFB_PutSlvTxData(unsigned handle, u8 ofs, u8 len, u8 *buf)
+{
+    CARD *m;
+    MAS *b;
+    GET(handle);
+    if (ofs + len <= c->slv.slvTxDataLen && memcmp(c->slv_tx + ofs, buf, len) && (b = master_of(c, &m))) {
+        b->event = 1;
+        post(m, DP_MAS_EVENT);
+    }
+    return area_io(c->slv_tx, c->slv.slvTxDataLen, ofs, len, buf, WRITE);
+}
+
+int PFB_AckSlvEvent(unsigned handle) { GET(handle); c->slv_event = 0; return ok(); }
+int PFB_AckSlvDiagEvent(unsigned handle) { GET(handle); c->slv_diag_event = 0; return ok(); }
+int PFB_AckSlvError(unsigned handle) { GET(handle); c->slv_error = 0; return ok(); }
+
+/* ---- DP master ---- */
+
+int PFB_GetMasGlbCfg(unsigned handle, PFB_MAS_GLB_CFG *cfg)
+{
+    GET(handle);
+    *cfg = c->glb;
+    return ok();
+}
+
+int PFB_PutMasGlbCfg(unsigned handle, PFB_MAS_GLB_CFG *cfg)
+{
+    GET(handle);
+    c->glb = *cfg;
+    return ok();
+}
+
+int PFB_PutMasGlbCntrlCfg(unsigned handle, u8 cntrl)
+{
+    GET(handle);
+    c->glb.pfbMasCntrlCfg = cntrl;
+    return ok();
+}
+
+int PFB_GetMasPage(unsigned handle, u8 *page)
+{
+    GET(handle);
+    *page = c->glb.pfbMasCntrlPage;
+    return ok();
+}
+
+/* The enabled blocks whose slave does not answer. */
+static int failing(CARD *c)
+{
+    int n, missing = 0;
+    for (n = 0; n < MAX_MAS; n++)
+        if (c->mas[n].cfg.masCntCfg & MAS_ENABLE && !slave_of(c, n)) missing++;
+    return missing;
+}
+
+int PFB_GetMasGlbSts(unsigned handle, u8 *sts)
+{
+    GET(handle);
+    *sts = (failing(c) ? 0 : MAS_STS_OK) | (c->scan_done ? EVT_SCAN_DONE : 0);
+    return ok();
+}
+
+int PFB_GetMasStatusTable(unsigned handle, u16 *count)
+{
+    GET(handle);
+    *count = (u16)failing(c);
+    return ok();
+}
+
+int PFB_AckMasGlbEvent(unsigned handle) { GET(handle); c->scan_done = 0; return ok(); }
+
+int PFB_GetMasCfg(unsigned handle, u8 blk, PFB_MAS_CFG *cfg)
+{
+    GET_MAS(handle, blk);
+    *cfg = b->cfg;
+    return ok();
+}
+
+int PFB_PutMasCfg(unsigned handle, u8 blk, PFB_MAS_CFG *cfg)
+{
+    GET_MAS(handle, blk);
+    if (cfg->masRxLen > DP_LEN || cfg->masTxLen > DP_LEN) return fail(2);
+    b->cfg = *cfg;
+    return ok();
+}
+
+int PFB_GetMasCntCfg(unsigned handle, u8 blk, u8 *cntcfg)
+{
+    GET_MAS(handle, blk);
+    *cntcfg = b->cfg.masCntCfg;
+    return ok();
+}
+
+int PFB_PutMasCntCfg(unsigned handle, u8 blk, u8 cntcfg)
+{
+    GET_MAS(handle, blk);
+    b->cfg.masCntCfg = cntcfg;
+    return ok();
+}
+
+int PFB_GetMasSts(unsigned handle, u8 blk, PFB_MAS_STS *sts)
+{
+    GET_MAS(handle, blk);
+    sts->masStatus = slave_of(c, blk) ? MAS_STS_OK : 0;
+    sts->masError = b->failed;
+    sts->masEvent = b->event;
+    sts->masDiagEvent = b->diag_event;
+    sts->masExtErrInfo = 0;
+    return ok();
+}
+
+int PFB_GetMasDiagInfo(unsigned handle, u8 blk, PFB_DP_DIAG_INFO *diag)
+{
+    CARD *s;
+    GET(handle);
+    if (blk >= MAX_MAS) return fail(2);
+    if (!(s = slave_of(c, blk))) return fail(5);
+    *diag = s->diag;
+    diag->diagMasAddr = c->net.netStnAddr;
+    s->slv_diag_event = 1;
+    return ok();
+}
+
+int PFB_GetMasParmData(unsigned handle, u8 blk, PFB_DP_PARM_DATA *parm)
+{
+    GET_MAS(handle, blk);
+    *parm = b->parm;
+    return ok();
+}
+
+int PFB_PutMasParmData(unsigned handle, u8 blk, PFB_DP_PARM_DATA *parm)
+{
+    GET_MAS(handle, blk);
+    b->parm = *parm;
+    return ok();
+}
+
+int PFB_GetMasCfgChk(unsigned handle, u8 blk, PFB_DP_CHK_CFG *chk)
+{
+    GET_MAS(handle, blk);
+    *chk = b->chk;
+    return ok();
+}
+
+int PFB_PutMasCfgChk(unsigned handle, u8 blk, PFB_DP_CHK_CFG *chk)
+{
+    GET_MAS(handle, blk);
+    b->chk = *chk;
+    return ok();
+}
+
+int PFB_GetMasRxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    CARD *s;
+    GET_MAS(handle, blk);
+    if (ofs + len > b->cfg.masRxLen) return fail(2);
+    if (!(s = slave_of(c, blk))) return fail(5);
+    c->scan_done = 1;
+    return area_io(s->slv_tx, DP_LEN, ofs, len, buf, READ);
+}
+
+int PFB_GetMasTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_MAS(handle, blk);
+    return area_io(b->tx, b->cfg.masTxLen, ofs, len, buf, READ);
+}
+
+int PFB_PutMasTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    CARD *s;
+    GET_MAS(handle, blk);
+    if (ofs + len > b->cfg.masTxLen) return fail(2);
+    memcpy(b->tx + ofs, buf, len);
+    if (!(s = slave_of(c, blk))) return fail(5);
+    memcpy(s->slv_rx + ofs, buf, len);
+    s->slv_event = 1;
+    post(s, DP_SLV_EVENT);
+    c->scan_done = 1;
+    return ok();
+}
+
+int PFB_AckMasEvent(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->event = 0; return ok(); }
+int PFB_AckMasDiagEvent(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->diag_event = 0; return ok(); }
+int PFB_AckMasError(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->failed = 0; return ok(); }
