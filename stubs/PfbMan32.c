@@ -20,6 +20,17 @@ typedef struct { u16 ctrTxFrames, ctrRxFrames, ctrNoRsp; } PFB_DIAG_CTRS;
 typedef struct { u8 chkLen, chkData[244]; } PFB_DP_CHK_CFG;
 typedef struct { u8 diagSts1, diagSts2, diagSts3, diagMasAddr; u16 diagIdent; u8 diagExtLen, diagExtData[238]; } PFB_DP_DIAG_INFO;
 typedef struct { u8 parmLen, parmData[244]; } PFB_DP_PARM_DATA;
+typedef struct { u16 lay2mCntCfg, lay2mTimeOut; } PFB_L2MSG_CFG;
+typedef struct { u8 lay2mState, lay2mStatus, lay2mError, lay2mEvent, lay2mRspStatus, lay2mRxLen; } PFB_L2MSG_STS;
+typedef struct { u8 lay2mDstStn, lay2mDstSap, lay2mSrcSap, lay2mFrmCntrl, lay2mTxLen; } PFB_L2MSG_TX;
+typedef struct {
+    u8 lay2sStn, lay2sSap;
+    u16 lay2sCntCfg, lay2sTimeOut;
+    u8 lay2sFrmCntrl;
+    u16 lay2sRxDataOfs, lay2sTxDataOfs;
+    u8 lay2sRxDataPage, lay2sTxDataPage;
+} PFB_L2SAP_CFG;
+typedef struct { u8 lay2sStn, lay2sSap, lay2sSrcSap, lay2sStatus, lay2sError, lay2sEvent, lay2sSrcStn, lay2sRspStatus, lay2sRxLen; } PFB_L2SAP_STS;
 typedef struct { u8 masCntCfg, masRxLen, masTxLen; } PFB_MAS_CFG;
 typedef struct { u8 pfbMasCntrlCfg, pfbMasCntrlPage, pfbMasRxPage, pfbMasTxPage; u16 pfbMasMaxIoCycTme, pfbMasMinIoCycTme; } PFB_MAS_GLB_CFG;
 typedef struct { u8 masStatus, masError, masEvent, masDiagEvent, masExtErrInfo; } PFB_MAS_STS;
@@ -39,6 +50,9 @@ typedef struct { u8 stnActive[16], stnPassive[16], stnChange; } PFB_STN_LST;
 #define MAS_ENABLE 0x80
 #define MAS_STS_OK 0x80
 #define EVT_SCAN_DONE 0x40
+#define GLB_ENABLE 0x08
+#define GLB_DIS_LED 0x10
+#define MSG_BLOCKS 128
 
 /* The PfbIntEna bits; netEvtEna and netIntEna enable them. */
 enum { LAS_CHANGE = 1, BUS_ERROR = 2, DP_MAS_EVENT = 4, DP_SLV_EVENT = 8, LY2M_EVENT = 16, LY2S_EVENT = 32 };
@@ -51,6 +65,23 @@ typedef struct {
     u8 tx[DP_LEN];
     u8 failed, event, diag_event;
 } MAS;
+
+/* A layer-2 message block; replied: 0 nothing sent yet, 1 a reply, 2 no answer. */
+typedef struct {
+    u8 max_rx, max_tx, open, replied;
+    PFB_L2MSG_CFG cfg;
+    PFB_L2MSG_STS sts;
+    PFB_L2MSG_TX info;
+    u8 rx[255], tx[255];
+} MSG;
+
+/* A layer-2 SAP block: it answers each request with rsp. */
+typedef struct {
+    u8 max_rx, max_tx, inited, rsp_len;
+    PFB_L2SAP_CFG cfg;
+    PFB_L2SAP_STS sts;
+    u8 rx[255], tx[255], rsp[255];
+} SAP;
 
 typedef struct {
     unsigned handle;
@@ -75,6 +106,9 @@ typedef struct {
     PFB_MAS_GLB_CFG glb;
     u8 scan_done;
     MAS mas[MAX_MAS];
+    u16 l2_cntrl;
+    MSG msg[MSG_BLOCKS];
+    SAP sap[MSG_BLOCKS];
 } CARD;
 
 static const char driver_name[] = "PFBSIM";
@@ -104,6 +138,8 @@ static CARD *card(unsigned handle)
 }
 #define GET(h) CARD *c = card(h); if (!c) return fail(1)
 #define GET_MAS(h, n) GET(h); if ((n) >= MAX_MAS) return fail(2); MAS *b = &c->mas[n]
+#define GET_MSG(h, n) GET(h); if ((n) >= MSG_BLOCKS) return fail(2); MSG *b = &c->msg[n]
+#define GET_SAP(h, n) GET(h); if ((n) >= MSG_BLOCKS) return fail(2); SAP *b = &c->sap[n]
 
 /* Len bytes at page:ofs, or NULL when they run past the page. */
 static u8 *at(CARD *c, unsigned page, unsigned ofs, unsigned len)
@@ -161,6 +197,29 @@ static void bus_changed(void)
         cards[i]->change = 1;
         post(cards[i], LAS_CHANGE);
     }
+}
+
+static void count(CARD *c, u16 *counter)
+{
+    ++*counter;
+    c->ctrs_changed = 1;
+}
+
+/* A request that c sends to station stn: the card that gets it, or NULL; both sides count it. */
+static CARD *request(CARD *c, int stn)
+{
+    CARD *d = station(c, stn);
+    count(c, &c->ctrs.ctrTxFrames);
+    if (d) count(d, &d->ctrs.ctrRxFrames);
+    return d;
+}
+
+/* A request of c that nothing answered: its error flag, the counter and BUS_ERROR. */
+static void no_answer(CARD *c, u8 *error)
+{
+    *error = 1;
+    count(c, &c->ctrs.ctrNoRsp);
+    post(c, BUS_ERROR);
 }
 
 /* The DP slave that master block n of m addresses; a missing one marks the block failed. */
@@ -482,12 +541,6 @@ int PFB_UpdatePassiveStn(unsigned handle)
 }
 
 /* ---- bus counters ---- */
-
-static void count(CARD *c, u16 *counter)
-{
-    ++*counter;
-    c->ctrs_changed = 1;
-}
 
 int PFB_GetDiagCounters(unsigned handle, PFB_DIAG_CTRS *ctrs)
 {
@@ -838,3 +891,295 @@ int PFB_PutMasTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
 int PFB_AckMasEvent(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->event = 0; return ok(); }
 int PFB_AckMasDiagEvent(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->diag_event = 0; return ok(); }
 int PFB_AckMasError(unsigned handle, u8 blk) { GET_MAS(handle, blk); b->failed = 0; return ok(); }
+
+/* ---- layer-2 messages ---- */
+
+static int l2_init(unsigned handle, int dis_led)
+{
+    GET(handle);
+    c->l2_cntrl = GLB_ENABLE | (dis_led ? GLB_DIS_LED : 0);
+    return ok();
+}
+
+int PFB_InitL2MsgGlb(unsigned handle, int dis_led) { return l2_init(handle, dis_led); }
+int PFB_InitL2SapGlb(unsigned handle, int dis_led) { return l2_init(handle, dis_led); }
+
+int PFB_GetL2GlbCntrl(unsigned handle, u16 *cntrl)
+{
+    GET(handle);
+    *cntrl = c->l2_cntrl;
+    return ok();
+}
+
+int PFB_GetL2GlbSts(unsigned handle, u16 *sts)
+{
+    int i;
+    GET(handle);
+    *sts = 0;
+    for (i = 0; i < MSG_BLOCKS; i++) {
+        if (c->msg[i].sts.lay2mEvent) *sts |= LY2M_EVENT;
+        if (c->sap[i].sts.lay2sEvent) *sts |= LY2S_EVENT;
+    }
+    return ok();
+}
+
+int PFB_InitL2MsgBlk(unsigned handle, u8 blk, u8 max_rx, u8 max_tx)
+{
+    GET_MSG(handle, blk);
+    b->max_rx = max_rx;
+    b->max_tx = max_tx;
+    return ok();
+}
+
+int PFB_GetL2MsgMaxRxTxLen(unsigned handle, u8 blk, u8 *max_rx, u8 *max_tx)
+{
+    GET_MSG(handle, blk);
+    *max_rx = b->max_rx;
+    *max_tx = b->max_tx;
+    return ok();
+}
+
+int PFB_GetL2MsgCfg(unsigned handle, u8 blk, PFB_L2MSG_CFG *cfg)
+{
+    GET_MSG(handle, blk);
+    *cfg = b->cfg;
+    return ok();
+}
+
+int PFB_PutL2MsgCfg(unsigned handle, u8 blk, PFB_L2MSG_CFG cfg)
+{
+    GET_MSG(handle, blk);
+    b->cfg = cfg;
+    return ok();
+}
+
+static PFB_L2MSG_STS *msg_sts(MSG *b)
+{
+    b->sts.lay2mState = !b->open ? 0 : b->sts.lay2mEvent ? 2 : 1;
+    return &b->sts;
+}
+
+int PFB_GetL2MsgSts(unsigned handle, u8 blk, PFB_L2MSG_STS *sts)
+{
+    GET_MSG(handle, blk);
+    *sts = *msg_sts(b);
+    return ok();
+}
+
+int PFB_GetL2MsgState(unsigned handle, u8 blk, u8 *state)
+{
+    GET_MSG(handle, blk);
+    *state = msg_sts(b)->lay2mState;
+    return ok();
+}
+
+static int open_msg(unsigned handle, u8 blk, int open)
+{
+    GET_MSG(handle, blk);
+    b->open = (u8)open;
+    return ok();
+}
+
+int PFB_OpenL2MsgBlk(unsigned handle, u8 blk) { return open_msg(handle, blk, 1); }
+int PFB_CloseL2MsgBlk(unsigned handle, u8 blk) { return open_msg(handle, blk, 0); }
+
+/* Carries the header's TxLen bytes of data from block b of c to the SAP that the header names;
+ * the SAP's response becomes b's reply. */
+static int send_msg(CARD *c, MSG *b, const PFB_L2MSG_TX *hdr, const u8 *data)
+{
+    CARD *d;
+    SAP *s = NULL;
+    int i;
+    if (!b->open || hdr->lay2mTxLen > b->max_tx) return fail(2);
+    if ((d = request(c, hdr->lay2mDstStn)))
+        for (i = 0; i < MSG_BLOCKS && !s; i++)
+            if (d->sap[i].inited && d->sap[i].cfg.lay2sSap == hdr->lay2mDstSap) s = &d->sap[i];
+    if (s && hdr->lay2mTxLen > s->max_rx) {
+        s->sts.lay2sError = 1;
+        s = NULL;
+    }
+    if (!s) {
+        b->replied = 2;
+        no_answer(c, &b->sts.lay2mError);
+        return ok();
+    }
+    memcpy(s->rx, data, hdr->lay2mTxLen);
+    s->sts.lay2sStn = s->cfg.lay2sStn;
+    s->sts.lay2sSap = s->cfg.lay2sSap;
+    s->sts.lay2sSrcStn = c->net.netStnAddr;
+    s->sts.lay2sSrcSap = hdr->lay2mSrcSap;
+    s->sts.lay2sRxLen = hdr->lay2mTxLen;
+    s->sts.lay2sEvent = 1;
+    post(d, LY2S_EVENT);
+    b->sts.lay2mRxLen = s->rsp_len < b->max_rx ? s->rsp_len : b->max_rx;
+    memcpy(b->rx, s->rsp, b->sts.lay2mRxLen);
+    b->sts.lay2mError = 0;
+    b->sts.lay2mEvent = 1;
+    b->replied = 1;
+    post(c, LY2M_EVENT);
+    return ok();
+}
+
+int PFB_SendL2Msg(unsigned handle, u8 blk, PFB_L2MSG_TX hdr, u8 *data)
+{
+    GET_MSG(handle, blk);
+    return send_msg(c, b, &hdr, data);
+}
+
+int PFB_TrigL2Msg(unsigned handle, u8 blk, PFB_L2MSG_TX *hdr)
+{
+    GET_MSG(handle, blk);
+    return send_msg(c, b, hdr, b->tx);
+}
+
+int PFB_PutL2MsgInfo(unsigned handle, u8 blk, PFB_L2MSG_TX hdr)
+{
+    GET_MSG(handle, blk);
+    b->info = hdr;
+    return ok();
+}
+
+int PFB_ActivateL2Msg(unsigned handle, u8 blk)
+{
+    GET_MSG(handle, blk);
+    return send_msg(c, b, &b->info, b->tx);
+}
+
+int PFB_GetL2MsgReply(unsigned handle, u8 blk, PFB_L2MSG_STS *sts, u8 *rx, unsigned timeout)
+{
+    GET_MSG(handle, blk);
+    if (!b->replied) return fail(4);
+    *sts = *msg_sts(b);
+    if (b->replied == 2) return fail(5);
+    memcpy(rx, b->rx, b->sts.lay2mRxLen);
+    return ok();
+}
+
+int PFB_SendL2MsgWaitForReply(unsigned handle, u8 blk, PFB_L2MSG_TX hdr, u8 *tx, PFB_L2MSG_STS *sts, u8 *rx, unsigned timeout)
+{
+    return PFB_SendL2Msg(handle, blk, hdr, tx) && PFB_GetL2MsgReply(handle, blk, sts, rx, timeout);
+}
+
+int PFB_GetL2MsgRxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_MSG(handle, blk);
+    return area_io(b->rx, b->max_rx, ofs, len, buf, READ);
+}
+
+int PFB_GetL2MsgTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_MSG(handle, blk);
+    return area_io(b->tx, b->max_tx, ofs, len, buf, READ);
+}
+
+int PFB_PutL2MsgTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_MSG(handle, blk);
+    return area_io(b->tx, b->max_tx, ofs, len, buf, WRITE);
+}
+
+int PFB_AckL2MsgEvent(unsigned handle, u8 blk) { GET_MSG(handle, blk); b->sts.lay2mEvent = 0; return ok(); }
+
+/* ---- layer-2 SAPs ---- */
+
+int PFB_InitL2SapBlk(unsigned handle, u8 blk, u8 max_rx, u8 max_tx)
+{
+    GET_SAP(handle, blk);
+    b->max_rx = max_rx;
+    b->max_tx = max_tx;
+    b->inited = 1;
+    return ok();
+}
+
+int PFB_GetL2SapMaxRxTxLen(unsigned handle, u8 blk, u8 *max_rx, u8 *max_tx)
+{
+    GET_SAP(handle, blk);
+    *max_rx = b->max_rx;
+    *max_tx = b->max_tx;
+    return ok();
+}
+
+int PFB_GetL2SapType(unsigned handle, u8 blk, u8 *type)
+{
+    GET_SAP(handle, blk);
+    *type = !b->inited ? 0 : b->max_tx ? 2 : 1;
+    return ok();
+}
+
+int PFB_GetL2SapCfg(unsigned handle, u8 blk, PFB_L2SAP_CFG *cfg)
+{
+    GET_SAP(handle, blk);
+    *cfg = b->cfg;
+    return ok();
+}
+
+int PFB_PutL2SapCfg(unsigned handle, u8 blk, PFB_L2SAP_CFG cfg)
+{
+    GET_SAP(handle, blk);
+    b->cfg = cfg;
+    return ok();
+}
+
+int PFB_PutL2SapCntCfg(unsigned handle, u8 blk, u16 cntcfg)
+{
+    GET_SAP(handle, blk);
+    b->cfg.lay2sCntCfg = cntcfg;
+    return ok();
+}
+
+int PFB_GetL2SapSts(unsigned handle, u8 blk, PFB_L2SAP_STS *sts)
+{
+    GET_SAP(handle, blk);
+    *sts = b->sts;
+    return ok();
+}
+
+static int respond(SAP *b, const u8 *data, unsigned len)
+{
+    if (len > b->max_tx) return fail(2);
+    memcpy(b->rsp, data, len);
+    b->rsp_len = (u8)len;
+    return ok();
+}
+
+int PFB_PutL2SapResponse(unsigned handle, u8 blk, u8 len, u8 *data)
+{
+    GET_SAP(handle, blk);
+    return respond(b, data, len);
+}
+
+int PFB_ActivateL2SapAcyclic(unsigned handle, u8 blk, u8 len)
+{
+    GET_SAP(handle, blk);
+    return respond(b, b->tx, len);
+}
+
+int PFB_GetL2SapRequest(unsigned handle, u8 blk, PFB_L2SAP_STS *sts, u8 *rx)
+{
+    GET_SAP(handle, blk);
+    if (!b->sts.lay2sEvent) return fail(4);
+    *sts = b->sts;
+    memcpy(rx, b->rx, b->sts.lay2sRxLen);
+    return ok();
+}
+
+int PFB_GetL2SapRxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_SAP(handle, blk);
+    return area_io(b->rx, b->max_rx, ofs, len, buf, READ);
+}
+
+int PFB_GetL2SapTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_SAP(handle, blk);
+    return area_io(b->tx, b->max_tx, ofs, len, buf, READ);
+}
+
+int PFB_PutL2SapTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
+{
+    GET_SAP(handle, blk);
+    return area_io(b->tx, b->max_tx, ofs, len, buf, WRITE);
+}
+
+int PFB_AckL2SapEvent(unsigned handle, u8 blk) { GET_SAP(handle, blk); b->sts.lay2sEvent = 0; return ok(); }
+int PFB_AckL2SapError(unsigned handle, u8 blk) { GET_SAP(handle, blk); b->sts.lay2sError = 0; return ok(); }

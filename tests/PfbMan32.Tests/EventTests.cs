@@ -10,7 +10,7 @@ namespace PfbMan32.Tests
         readonly wPfbMan32 pfb = Bus.Pfb;
 
         [Fact]
-        public void QueuesEnabledEventsAndWaitsForThem()
+        public async Task QueuesEnabledEventsAndWaitsForThem()
         {
             uint a = Bus.Online("evt-a", 10, PfbBaudRate.BAUD_93k75);
             ushort ev = 0;
@@ -41,9 +41,9 @@ namespace PfbMan32.Tests
 
             Assert.True(pfb.SetAccessTimeout(a, 0));
             var wait = Task.Run(() => pfb.WaitIrq(a) ? 0 : Marshal.GetLastWin32Error());
-            while (!wait.Wait(20))
+            while (await Task.WhenAny(wait, Task.Delay(20)) != wait)
                 Assert.True(pfb.CancelWaitIrq(a));
-            Assert.Equal(6, wait.Result);
+            Assert.Equal(6, await wait);
         }
     }
 }
