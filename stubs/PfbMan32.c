@@ -34,6 +34,21 @@ typedef struct { u8 lay2sStn, lay2sSap, lay2sSrcSap, lay2sStatus, lay2sError, la
 typedef struct { u8 masCntCfg, masRxLen, masTxLen; } PFB_MAS_CFG;
 typedef struct { u8 pfbMasCntrlCfg, pfbMasCntrlPage, pfbMasRxPage, pfbMasTxPage; u16 pfbMasMaxIoCycTme, pfbMasMinIoCycTme; } PFB_MAS_GLB_CFG;
 typedef struct { u8 masStatus, masError, masEvent, masDiagEvent, masExtErrInfo; } PFB_MAS_STS;
+typedef struct {
+    u8 mc2CntCfg, mc2State, mc2Status, mc2Error, mc2Event, mc2RspSts, mc2TxLen, mc2RxLen;
+    u16 mc2PollTime, mc2PollLimit;
+    u8 mc2DstStn;
+} PFB_MC2_MASTER_BLK;
+typedef struct { u8 mc2CntCfg; u16 mc2PollTime, mc2PollLimit; u8 mc2DstStn; } PFB_MC2_MASTER_CFG;
+typedef struct { u8 mc2State, mc2Status, mc2Error, mc2Event, mc2RspSts, mc2RxLen; } PFB_MC2_MASTER_RD;
+typedef struct { u8 mc2State, mc2Status, mc2Error, mc2Event, mc2RspSts, mc2TxLen; } PFB_MC2_MASTER_WRT;
+typedef struct {
+    u8 lay2mState, lay2mStatus, lay2mError, lay2mEvent, lay2mRspStatus, pfbNewSlvAddr;
+    u16 pfbSlvProfiID;
+    u8 pfbSlvNoAddrChg, pfbRemDataLen;
+} PFB_MC2_SETSLV_ADDR;
+typedef struct { u8 lay2mCntCfg; u16 lay2mUpdTime, lay2mErrTime; u8 lay2mDstStn, lay2mDstSap, lay2mSrcSap, lay2mFrmCntrl; } PFB_MC2_SLV_CFG;
+typedef struct { u8 lay2mState, lay2mStatus, lay2mError, lay2mEvent, lay2mRspStatus, lay2mRxLen; } PFB_MC2_SLV_RD;
 typedef struct { u8 netStnAddr, netBaudRate; u16 netEvtEna, netIntEna; } PFB_NET_CFG;
 typedef struct { u16 slvCntCfg; u8 slvRxDataLen, slvTxDataLen; } PFB_SLV_CFG;
 typedef struct { u16 slvCntCfg; u8 slvStatus, slvError, slvEvent, slvDiagEvent, slvReqRxDataLen, slvReqTxDataLen; } PFB_SLV_STS;
@@ -53,6 +68,16 @@ typedef struct { u8 stnActive[16], stnPassive[16], stnChange; } PFB_STN_LST;
 #define GLB_ENABLE 0x08
 #define GLB_DIS_LED 0x10
 #define MSG_BLOCKS 128
+#define MC2_SLV_RD_IP 0x38
+#define MC2_SLV_RD_OP 0x39
+#define MC2_SLV_RD_CFG 0x3B
+#define MC2_SLV_RD_DIAG 0x3C
+#define SYSTEM_DIAGS 0x7E
+#define MASTER_STATUS 0x7F
+#define DATA_XFER_LIST 0x80
+#define MASTER_C1_STOP 0x40
+#define MASTER_C1_CLEAR 0x80
+#define MASTER_C1_ON 0xC0
 
 /* The PfbIntEna bits; netEvtEna and netIntEna enable them. */
 enum { LAS_CHANGE = 1, BUS_ERROR = 2, DP_MAS_EVENT = 4, DP_SLV_EVENT = 8, LY2M_EVENT = 16, LY2S_EVENT = 32 };
@@ -109,6 +134,12 @@ typedef struct {
     u16 l2_cntrl;
     MSG msg[MSG_BLOCKS];
     SAP sap[MSG_BLOCKS];
+    PFB_MC2_SLV_CFG mc2s_cfg;
+    PFB_MC2_SLV_RD mc2s_rd;
+    PFB_MC2_MASTER_CFG mc2m_cfg;
+    PFB_MC2_MASTER_RD mc2m_rd;
+    PFB_MC2_MASTER_WRT mc2m_wrt;
+    u8 c1_state;
 } CARD;
 
 static const char driver_name[] = "PFBSIM";
@@ -329,6 +360,7 @@ int PFB_OpenCard(unsigned *handle, const char *name, void *module, unsigned id, 
     c->name = strdup(name);
     c->mem = calloc(PAGES, PAGE_SIZE);
     c->handle = next_handle++;
+    c->c1_state = MASTER_C1_STOP;
     cards[slot] = c;
     *handle = c->handle;
     return ok();
@@ -1183,3 +1215,154 @@ int PFB_PutL2SapTxData(unsigned handle, u8 blk, u8 ofs, u8 len, u8 *buf)
 
 int PFB_AckL2SapEvent(unsigned handle, u8 blk) { GET_SAP(handle, blk); b->sts.lay2sEvent = 0; return ok(); }
 int PFB_AckL2SapError(unsigned handle, u8 blk) { GET_SAP(handle, blk); b->sts.lay2sError = 0; return ok(); }
+
+/* ---- class-2 slave access ---- */
+
+int PFB_PutMC2SlaveCfg(unsigned handle, PFB_MC2_SLV_CFG cfg)
+{
+    GET(handle);
+    c->mc2s_cfg = cfg;
+    return ok();
+}
+
+int PFB_GetMC2SlaveCfg(unsigned handle, PFB_MC2_SLV_CFG *cfg, u8 *slaves)
+{
+    GET(handle);
+    *cfg = c->mc2s_cfg;
+    bitmap(c, slaves, 1);
+    return ok();
+}
+
+/* The DP slave at station stn that a class-2 request of c reaches, or NULL after no_answer. */
+static CARD *mc2_slave(CARD *c, int stn)
+{
+    CARD *s = request(c, stn);
+    if (s && s->slv.slvCntCfg) return s;
+    no_answer(c, &c->mc2s_rd.lay2mError);
+    return NULL;
+}
+
+int PFB_GetMC2SlaveRd(unsigned handle, u8 dst, u8 area, PFB_MC2_SLV_RD *rd, u8 *rx)
+{
+    CARD *s;
+    MAS *b;
+    unsigned len = 0;
+    GET(handle);
+    if (area != MC2_SLV_RD_IP && area != MC2_SLV_RD_OP && area != MC2_SLV_RD_CFG && area != MC2_SLV_RD_DIAG) return fail(2);
+    if (!(s = mc2_slave(c, dst))) {
+        *rd = c->mc2s_rd;
+        return fail(5);
+    }
+    if (area == MC2_SLV_RD_IP) memcpy(rx, s->slv_tx, len = s->slv.slvTxDataLen);
+    else if (area == MC2_SLV_RD_OP) memcpy(rx, s->slv_rx, len = s->slv.slvRxDataLen);
+    else if (area == MC2_SLV_RD_CFG) {
+        if ((b = master_of(s, NULL))) memcpy(rx, b->chk.chkData, len = b->chk.chkLen);
+    } else {
+        memcpy(rx, &s->diag, 6);
+        memcpy(rx + 6, s->diag.diagExtData, s->diag.diagExtLen);
+        len = 6 + s->diag.diagExtLen;
+    }
+    c->mc2s_rd.lay2mRxLen = (u8)len;
+    c->mc2s_rd.lay2mEvent = 1;
+    *rd = c->mc2s_rd;
+    return ok();
+}
+
+int PFB_SetMC2SlaveAddr(unsigned handle, u8 dst, u8 area, PFB_MC2_SETSLV_ADDR addr, u8 *tx)
+{
+    CARD *s;
+    GET(handle);
+    if (addr.pfbNewSlvAddr > MAX_STN) return fail(2);
+    if (!(s = mc2_slave(c, dst))) return fail(5);
+    if (addr.pfbSlvProfiID != s->diag.diagIdent) return fail(2);
+    s->net.netStnAddr = addr.pfbNewSlvAddr;
+    bus_changed();
+    return ok();
+}
+
+int PFB_AckMC2SlaveError(unsigned handle) { GET(handle); c->mc2s_rd.lay2mError = 0; return ok(); }
+int PFB_AckMC2SlaveEvent(unsigned handle) { GET(handle); c->mc2s_rd.lay2mEvent = 0; return ok(); }
+
+/* ---- class-2 master access ---- */
+
+int PFB_PutMC2MasterCfg(unsigned handle, PFB_MC2_MASTER_CFG cfg)
+{
+    GET(handle);
+    c->mc2m_cfg = cfg;
+    return ok();
+}
+
+int PFB_GetMC2MasterCfg(unsigned handle, PFB_MC2_MASTER_CFG *cfg)
+{
+    GET(handle);
+    *cfg = c->mc2m_cfg;
+    return ok();
+}
+
+int PFB_GetMC2MasterBlock(unsigned handle, PFB_MC2_MASTER_BLK *blk)
+{
+    GET(handle);
+    blk->mc2CntCfg = c->mc2m_cfg.mc2CntCfg;
+    blk->mc2State = c->mc2m_rd.mc2State;
+    blk->mc2Status = c->mc2m_rd.mc2Status;
+    blk->mc2Error = c->mc2m_rd.mc2Error | c->mc2m_wrt.mc2Error;
+    blk->mc2Event = c->mc2m_rd.mc2Event | c->mc2m_wrt.mc2Event;
+    blk->mc2RspSts = c->mc2m_rd.mc2RspSts;
+    blk->mc2TxLen = c->mc2m_wrt.mc2TxLen;
+    blk->mc2RxLen = c->mc2m_rd.mc2RxLen;
+    blk->mc2PollTime = c->mc2m_cfg.mc2PollTime;
+    blk->mc2PollLimit = c->mc2m_cfg.mc2PollLimit;
+    blk->mc2DstStn = c->mc2m_cfg.mc2DstStn;
+    return ok();
+}
+
+int PFB_GetMC2MasterRxData(unsigned handle, PFB_MC2_MASTER_RD *rd, u8 *rx)
+{
+    CARD *m;
+    int n;
+    u8 service;
+    GET(handle);
+    service = c->mc2m_cfg.mc2CntCfg;
+    if (service != MASTER_STATUS && service != DATA_XFER_LIST && service != SYSTEM_DIAGS) return fail(2);
+    if (!(m = request(c, c->mc2m_cfg.mc2DstStn))) {
+        no_answer(c, &c->mc2m_rd.mc2Error);
+        *rd = c->mc2m_rd;
+        return fail(5);
+    }
+    if (service == MASTER_STATUS) rx[0] = m->c1_state;
+    else {
+        memset(rx, 0, 16);
+        for (n = 0; n < MAX_MAS; n++)
+            if (service == DATA_XFER_LIST ? slave_of(m, n) != NULL : m->mas[n].diag_event) set_bit(rx, n);
+    }
+    c->mc2m_rd.mc2RxLen = service == MASTER_STATUS ? 1 : 16;
+    c->mc2m_rd.mc2Event = 1;
+    *rd = c->mc2m_rd;
+    return ok();
+}
+
+int PFB_PutMC2MasterTxData(unsigned handle, u8 dst, PFB_MC2_MASTER_WRT wrt, u8 *tx)
+{
+    CARD *m;
+    GET(handle);
+    if (tx[0] != MASTER_C1_STOP && tx[0] != MASTER_C1_CLEAR && tx[0] != MASTER_C1_ON) return fail(2);
+    if (!(m = request(c, dst))) {
+        no_answer(c, &c->mc2m_wrt.mc2Error);
+        return fail(5);
+    }
+    m->c1_state = tx[0];
+    c->mc2m_wrt.mc2TxLen = 1;
+    c->mc2m_wrt.mc2Event = 1;
+    return ok();
+}
+
+static int mc2_ack(unsigned handle, int event)
+{
+    GET(handle);
+    if (event) c->mc2m_rd.mc2Event = c->mc2m_wrt.mc2Event = 0;
+    else c->mc2m_rd.mc2Error = c->mc2m_wrt.mc2Error = 0;
+    return ok();
+}
+
+int PFB_AckMC2MasterError(unsigned handle) { return mc2_ack(handle, 0); }
+int PFB_AckMC2MasterEvent(unsigned handle) { return mc2_ack(handle, 1); }

@@ -13,7 +13,7 @@ namespace PfbMan32.Tests
         public void OpensAndClosesCards()
         {
             uint a = 0, b = 0, c = 0;
-            Bus.Open("session-x");
+            pfb.LoadDriver(Bus.DriverName());
             Assert.True(pfb.OpenCard(ref a, "session-a", IntPtr.Zero, wPfbMan32.PFB_MODULE_ID, (ushort)0, (ushort)0));
             Assert.True(pfb.OpenCard(ref b, "session-b", IntPtr.Zero, wPfbMan32.PBM_MODULE_ID, PfbShare.SS_WRITE, PfbLoad.ZERO));
             Assert.NotEqual(a, b);
@@ -50,17 +50,11 @@ namespace PfbMan32.Tests
 
             var sts = new PFB_CARD_STS();
             Assert.True(pfb.GetCardStatus(h, ref sts));
-            Assert.Equal(wPfbMan32.PROC_BUSY, sts.crdStatus);
-            Assert.Equal(wPfbMan32.ID_5136_PB_MSLV, sts.crdId);
-            Assert.True(pfb.Command(h, "ONLINE"));
-            Assert.True(pfb.GetCardStatus(h, ref sts));
-            Assert.Equal(wPfbMan32.CARD_OK, sts.crdStatus);
-            Assert.Equal(0, sts.crdErrFlags);
+            Assert.Equal((wPfbMan32.PROC_BUSY, 0, wPfbMan32.ID_5136_PB_MSLV), (sts.crdStatus, sts.crdErrFlags, sts.crdId));
+            Assert.True(pfb.Command(h, "ONLINE") && pfb.GetCardStatus(h, ref sts) && sts.crdStatus == wPfbMan32.CARD_OK);
             Assert.False(pfb.Command(h, "RESET"));
             Assert.Equal(2, Bus.Error);
-            Assert.True(pfb.Command(h, "OFFLINE"));
-            Assert.True(pfb.GetCardStatus(h, ref sts));
-            Assert.Equal(wPfbMan32.PROC_BUSY, sts.crdStatus);
+            Assert.True(pfb.Command(h, "OFFLINE") && pfb.GetCardStatus(h, ref sts) && sts.crdStatus == wPfbMan32.PROC_BUSY);
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace PfbMan32.Tests
         readonly wPfbMan32 pfb = Bus.Pfb;
         const PfbBaudRate Baud = PfbBaudRate.BAUD_500k;
 
-        static PFB_DP_DIAG_INFO Diag() => new PFB_DP_DIAG_INFO
+        readonly PFB_DP_DIAG_INFO sent = new PFB_DP_DIAG_INFO
         {
             diagSts1 = PfbStatus1.Ext_Diag, diagSts2 = PfbStatus2.DP_Slave, diagSts3 = PfbStatus3.Ext_Diag_Overflow,
             diagMasAddr = 99, diagIdent = 0x1234, diagExtLen = 238,
@@ -46,11 +46,11 @@ namespace PfbMan32.Tests
             Assert.True(pfb.PutSlvTxData(s, 0, 2, new byte[] { 7, 8 }));
             Assert.True(pfb.GetMasRxData(m, 20, 0, 2, rx) && rx[0] == 7 && rx[1] == 8);
             Assert.True(pfb.GetSlvTxData(s, 1, 1, rx) && rx[0] == 8);
-            Assert.True(pfb.PutSlvDiagInfo(s, Diag()));
+            Assert.True(pfb.PutSlvDiagInfo(s, sent));
             var diag = new PFB_DP_DIAG_INFO();
             Assert.True(pfb.GetSlvDiagInfo(s, ref diag));
-            Assert.Equal(Diag().diagExtData, diag.diagExtData);
-            Assert.Equal((Diag().diagSts1, Diag().diagSts2, Diag().diagSts3, 99, 0x1234, 238), (diag.diagSts1, diag.diagSts2, diag.diagSts3, diag.diagMasAddr, diag.diagIdent, diag.diagExtLen));
+            Assert.Equal(sent.diagExtData, diag.diagExtData);
+            Assert.Equal((sent.diagSts1, sent.diagSts2, sent.diagSts3, 99, 0x1234, 238), (diag.diagSts1, diag.diagSts2, diag.diagSts3, diag.diagMasAddr, diag.diagIdent, diag.diagExtLen));
             Assert.True(pfb.GetMasDiagInfo(m, 20, ref diag));
             Assert.Equal((1, 0x1234, 238), (diag.diagMasAddr, diag.diagIdent, diag.diagExtData[237]));
             Assert.True(pfb.GetSlvStatus(s, ref sts) && sts.slvDiagEvent == 1);
@@ -93,7 +93,7 @@ namespace PfbMan32.Tests
             var sts = new PFB_MAS_STS();
             ushort ev = 0, failed = 0;
             bool more = false;
-            Assert.True(pfb.PutSlvTxData(s, 0, 2, new byte[] { 3, 4 }) && pfb.PutSlvDiagInfo(s, Diag()));
+            Assert.True(pfb.PutSlvTxData(s, 0, 2, new byte[] { 3, 4 }) && pfb.PutSlvDiagInfo(s, sent));
             Assert.True(pfb.GetEvent(m, ref ev, ref more) && ev == (ushort)PfbIntEna.DP_MAS_EVENT);
             Assert.True(pfb.GetMasSts(m, 30, ref sts));
             Assert.Equal((pfbMasSts.MAS_STS_OK, pfbMasError.NO_ERROR, pfbMasEvt.UPD, pfbDiagEvent.DIAG_UPD), (sts.masStatus, sts.masError, sts.masEvent, sts.masDiagEvent));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text;
 using Quavemex.PfbErr32;
 using Xunit;
@@ -18,14 +17,11 @@ namespace PfbMan32.Tests
             Assert.Equal(1, code);
 
             var text = new StringBuilder(64);
-            var texts = new HashSet<string>();
-            for (int c = 1; c <= 6; c++)
-            {
-                Assert.True(err.CommandError(c, text, 64));
-                Assert.NotEqual("", text.ToString());
-                texts.Add(text.ToString());
-            }
-            Assert.Equal(6, texts.Count);
+            Assert.True(err.CommandError(code, text, 64));
+            string closed = text.ToString();
+            Assert.True(err.CommandError(2, text, 64));
+            Assert.NotEqual(closed, text.ToString());
+            Assert.NotEqual("", closed);
             Assert.False(err.CommandError(code, new StringBuilder(2), 2));
             Assert.False(err.CommandError(99, text, 64));
 

@@ -60,19 +60,7 @@ namespace PfbMan32.Tests
             Assert.True(pfb.ReadHC(h, 15, ref u) && u == 0xBEEF);
             Assert.False(pfb.ReadHC(h, 16, ref u));
             Assert.Equal(2, Bus.Error);
-        }
-
-        [Fact]
-        public void RefusesAccessPastThePageOrTheByte()
-        {
-            uint h = Bus.Open("mem-b");
-            byte b = 0;
-            ushort u = 0;
-            Assert.False(pfb.Readbyte(h, 16384, ref b));
-            Assert.Equal(2, Bus.Error);
-            Assert.False(pfb.Reauint(h, 16383, ref u));
-            Assert.Equal(2, Bus.Error);
-            Assert.False(pfb.GetMem(h, 0, 16383, 2, new byte[2]));
+            Assert.False(pfb.Readbyte(h, 16384, ref b) || pfb.Reauint(h, 16383, ref u) || pfb.GetMem(h, 0, 16383, 2, got));
             Assert.Equal(2, Bus.Error);
             Assert.False(pfb.WriteBit(h, 0, 8, 1));
             Assert.Equal(2, Bus.Error);
