@@ -172,13 +172,6 @@ static CARD *card(unsigned handle)
 #define GET_MSG(h, n) GET(h); if ((n) >= MSG_BLOCKS) return fail(2); MSG *b = &c->msg[n]
 #define GET_SAP(h, n) GET(h); if ((n) >= MSG_BLOCKS) return fail(2); SAP *b = &c->sap[n]
 
-/* Len bytes at page:ofs, or NULL when they run past the page. */
-static u8 *at(CARD *c, unsigned page, unsigned ofs, unsigned len)
-{
-    if (page >= PAGES || ofs > PAGE_SIZE || len > PAGE_SIZE - ofs) return NULL;
-    return c->mem + page * PAGE_SIZE + ofs;
-}
-
 /* ---- the bus ---- */
 
 static int reach(CARD *a, CARD *b)
@@ -280,12 +273,12 @@ static MAS *master_of(CARD *s, CARD **m)
     return NULL;
 }
 
-/* Len bytes at ofs of a data area that holds size. */
 enum { READ, WRITE, TOGGLE };
 
-static int area_io(u8 *area, unsigned size, unsigned ofs, unsigned len, u8 *buf, int write)
+/* Len bytes at ofs of a data area of size bytes, to or from buf. */
+static int area_io(u8 *area, unsigned size, unsigned ofs, unsigned len, void *buf, int write)
 {
-    if (ofs + len > size) return fail(2);
+    if (ofs > size || len > size - ofs) return fail(2);
     if (write) memcpy(area + ofs, buf, len);
     else memcpy(buf, area + ofs, len);
     return ok();
@@ -458,19 +451,17 @@ int PFB_ConfigAbf(unsigned handle, const char *file) { return load_file(handle, 
 
 static int mem_io(unsigned handle, unsigned page, unsigned ofs, void *buf, unsigned len, int write)
 {
-    u8 *p;
     GET(handle);
-    if (!(p = at(c, page, ofs, len))) return fail(2);
-    if (write) memcpy(p, buf, len);
-    else memcpy(buf, p, len);
-    return ok();
+    if (page >= PAGES) return fail(2);
+    return area_io(c->mem + page * PAGE_SIZE, PAGE_SIZE, ofs, len, buf, write);
 }
 
 static int bit_io(unsigned handle, unsigned page, unsigned ofs, unsigned bit, u8 *value, int op)
 {
     u8 *p;
     GET(handle);
-    if (bit > 7 || !(p = at(c, page, ofs, 1))) return fail(2);
+    if (bit > 7 || page >= PAGES || ofs >= PAGE_SIZE) return fail(2);
+    p = c->mem + page * PAGE_SIZE + ofs;
     if (op == READ) *value = *p >> bit & 1;
     else if (op == TOGGLE || !*value != !(*p >> bit & 1)) *p ^= 1 << bit;
     return ok();
@@ -523,7 +514,7 @@ int PFB_ToggleBit(unsigned h, unsigned ofs, unsigned bit) { return PFB_PageToggl
 int PFB_GetCardPtr(unsigned handle, void **ptr)
 {
     GET(handle);
-    *ptr = c->ptr = at(c, c->home, 0, 0);
+    *ptr = c->ptr = c->mem + c->home * PAGE_SIZE;
     return ok();
 }
 
@@ -544,8 +535,8 @@ static int hc_io(unsigned handle, u16 signal, u16 *value, int write)
     return ok();
 }
 
-int PFB_ReadHC(unsigned h, u16 signal, u16 *buf) { return hc_io(h, signal, buf, 0); }
-int PFB_WriteHC(unsigned h, u16 signal, u16 data) { return hc_io(h, signal, &data, 1); }
+int PFB_ReadHC(unsigned h, u16 signal, u16 *buf) { return hc_io(h, signal, buf, READ); }
+int PFB_WriteHC(unsigned h, u16 signal, u16 data) { return hc_io(h, signal, &data, WRITE); }
 
 /* ---- live list ---- */
 
@@ -872,6 +863,7 @@ int PFB_GetMasParmData(unsigned handle, u8 blk, PFB_DP_PARM_DATA *parm)
 int PFB_PutMasParmData(unsigned handle, u8 blk, PFB_DP_PARM_DATA *parm)
 {
     GET_MAS(handle, blk);
+    if (parm->parmLen > DP_LEN) return fail(2);
     b->parm = *parm;
     return ok();
 }
@@ -886,6 +878,7 @@ int PFB_GetMasCfgChk(unsigned handle, u8 blk, PFB_DP_CHK_CFG *chk)
 int PFB_PutMasCfgChk(unsigned handle, u8 blk, PFB_DP_CHK_CFG *chk)
 {
     GET_MAS(handle, blk);
+    if (chk->chkLen > DP_LEN) return fail(2);
     b->chk = *chk;
     return ok();
 }
