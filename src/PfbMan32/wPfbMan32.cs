@@ -103,8 +103,8 @@ namespace Quavemex.PfbMan32
         /// inverted bit cannot turn one into the other.
         /// </summary>
         public const byte PROC_BUSY = 0xA5;           // Processor BUSY
-        public const byte CARD_OK = (byte)0x5A;       // Module is running
-        public const byte CARD_ERROR = (byte)0xEE;    // Module has error
+        public const byte CARD_OK = 0x5A;             // Module is running
+        public const byte CARD_ERROR = 0xEE;          // Module has error
         public const byte RUN_MODULE = 0;
         /// <summary>
         /// Error flags occupy bits 0 to 3 and can be set together.
