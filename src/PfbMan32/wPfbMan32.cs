@@ -40,7 +40,7 @@ namespace Quavemex.PfbMan32
         /// </summary>
         public const uint PBM_MODULE_ID = 47874;
 
-        // MC2 defines */
+        // MC2 defines
         //
         public const byte MC2_SLV_SETADDR = 0x37;     // Set Slave Address
         public const byte MC2_SLV_RD_IP = 0x38;       // Read Input Data
@@ -114,10 +114,10 @@ namespace Quavemex.PfbMan32
         public const byte ERR_FLAG_SHADOW = (1 << 2);         // firmware not shadowed
         public const byte ERR_FLAG_SEATED = (1 << 3);         // module is not seated
 
-        // Configruation Table
+        // Configuration Table
         //
-        public const byte BCR_OFS = 0;     // offset to base configuration registor
-        public const byte MCR_OFS = 1;     // offset to mode control registor
+        public const byte BCR_OFS = 0;     // offset to base configuration register
+        public const byte MCR_OFS = 1;     // offset to mode control register
         public const byte MPR_OFS = 2;     // offset to memory page register
         public const byte ICR_OFS = 3;     // offset to interrupt register
         public const byte PFB3_CFG_SIGNAL = 4;
